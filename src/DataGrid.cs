@@ -121,7 +121,7 @@ namespace DRADAVIK.Web.Controls {
 			MouseOverRGBType = !(MouseOverColor.IsKnownColor) &&
 				!MouseOverColor.IsNamedColor || MouseOverColor.IsSystemColor;
 					
-			if(MouseOverRGBType)
+			if(!MouseOverRGBType)
 				MOColor = MouseOverColor.ToKnownColor().ToString();
 			else
 				MOColor ="#" + MouseOverColor.Name.Substring(2);
@@ -134,7 +134,7 @@ namespace DRADAVIK.Web.Controls {
 			{
 				if (e.Item.ItemType == ListItemType.Item){
 					if(!ItemStyle.BackColor.IsEmpty){
-						if(ItemRGBType)
+						if(!ItemRGBType)
 							itembkc = ItemStyle.BackColor.ToKnownColor().ToString();
 						else
 							itembkc="#" + ItemStyle.BackColor.Name.Substring(2);
@@ -142,7 +142,7 @@ namespace DRADAVIK.Web.Controls {
 				}
 				if (e.Item.ItemType == ListItemType.AlternatingItem){
 					if(!AlternatingItemStyle.BackColor.IsEmpty){
-						if(AlternateRGBType)
+						if(!AlternateRGBType)
 							itembkc = AlternatingItemStyle.BackColor.ToKnownColor().ToString();
 						else
 							itembkc="#" + AlternatingItemStyle.BackColor.Name.Substring(2);
