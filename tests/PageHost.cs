@@ -33,8 +33,8 @@ namespace DRADAVIK.Web.Controls.Tests
 		{
 			StringWriter writer = new StringWriter();
 			HttpContext ctx = new HttpContext(new SimpleWorkerRequest("/", AppDomain.CurrentDomain.BaseDirectory, "Default.aspx", "", writer));
-			new PageHost(controls, load).ProcessRequest(ctx);
-			if (ctx.Error != null) throw ctx.Error;
+			try { new PageHost(controls, load).ProcessRequest(ctx); }
+			catch (HttpUnhandledException e) { throw e.InnerException; } // the page wraps what a control throws
 			ctx.Response.Flush();
 			return writer.ToString();
 		}
