@@ -60,21 +60,6 @@ void Run(BinaryWriter w, string sql)
 		using var cmd = db.CreateCommand();
 		cmd.CommandText = sql;
 		using var reader = cmd.ExecuteReader();
-		var rows = new MemoryStream();
-		var r = new BinaryWriter(rows, Encoding.Unicode);
-		long count = 0;
-		while (reader.Read())
-		{
-			r.Write((byte)0xD1);
-			for (int i = 0; i < reader.FieldCount; i++)
-			{
-				if (reader.IsDBNull(i)) { r.Write((ushort)0xFFFF); continue; }
-				string v = Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture);
-				r.Write((ushort)(2 * v.Length));
-				r.Write(v.ToCharArray());
-			}
-			count++;
-		}
 		if (reader.FieldCount > 0)
 		{
 			w.Write((byte)0x81);
@@ -88,7 +73,18 @@ void Run(BinaryWriter w, string sql)
 				w.Write(new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 });
 				BVarChar(w, reader.GetName(i));
 			}
-			w.Write(rows.ToArray());
+		}
+		long count = 0;
+		for (; reader.Read(); count++)
+		{
+			w.Write((byte)0xD1);
+			for (int i = 0; i < reader.FieldCount; i++)
+			{
+				if (reader.IsDBNull(i)) { w.Write((ushort)0xFFFF); continue; }
+				string v = Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture);
+				w.Write((ushort)(2 * v.Length));
+				w.Write(v.ToCharArray());
+			}
 		}
 		Done(w, 0x0010, count);
 	}
