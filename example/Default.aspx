@@ -37,7 +37,7 @@
 <form runat="server">
 	<p>Clicked: <%= Server.HtmlEncode(Request.QueryString["clickID"]) %></p>
 	<cc:DataGrid ID="grid" runat="server" DataKeyField="id" SubmitUrl="Default.aspx" PageSize="5"
-		AutoGenerateColumns="false" MouseOverColor="#CCFFCC" OnPageIndexChanged="Grid_PageIndexChanged"
+		AutoGenerateColumns="false" EnableMouseEvent="true" MouseOverColor="#CCFFCC" OnPageIndexChanged="Grid_PageIndexChanged"
 		ItemStyle-BackColor="#FFFFCC" AlternatingItemStyle-BackColor="LightGray">
 		<Columns>
 			<asp:BoundColumn DataField="id" HeaderText="ID" />

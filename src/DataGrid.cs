@@ -151,8 +151,11 @@ namespace DRADAVIK.Web.Controls {
 				
 				//-------------------------------------加EVENT
 
-				e.Item.Attributes.Add("onmouseover","this.style.backgroundColor='"+MOColor + "';this.style.cursor='hand';");
-				e.Item.Attributes.Add("onmouseout","this.style.backgroundColor='"+itembkc+ "';this.style.cursor='hand';");
+				if(this.EnableMouseEvent)
+				{
+					e.Item.Attributes.Add("onmouseover","this.style.backgroundColor='"+MOColor + "';this.style.cursor='hand';");
+					e.Item.Attributes.Add("onmouseout","this.style.backgroundColor='"+itembkc+ "';this.style.cursor='hand';");
+				}
 
 				if(this.DataKeys.Count>0 && SubmitUrl!=null)
 				{
@@ -225,6 +228,7 @@ namespace DRADAVIK.Web.Controls {
 				PageAllRows+=1;
 			}
 
+			if (this.Controls.Count == 0) return;//未捆綁資料時沒有表格
 			Table t = (Table)this.Controls[0];
 
 			//資料的首列是從index所設定之值開始, 則資料結束列即以之索引值為起始開始計算.
@@ -272,7 +276,7 @@ namespace DRADAVIK.Web.Controls {
 				PagerStyle.Position == PagerPosition.TopAndBottom);
 			
 			if (EnablePageNumberTitle && PagerStyle.Mode == PagerMode.NumericPages && 
-				PageNumberTitle != string.Empty) {
+				PageNumberTitle != string.Empty && this.Controls.Count > 0) {
 
 				System.IO.StringWriter sw = new System.IO.StringWriter();
 				HtmlTextWriter hw = new HtmlTextWriter(sw);

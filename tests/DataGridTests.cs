@@ -34,6 +34,7 @@ namespace DRADAVIK.Web.Controls.Tests
 			Assert.StartsWith("<div id=\"__main_g\" ><table", html);
 			Assert.Matches("<td>k7</td><td>row 7</td>\\s*</tr>(<tr[^>]*>\\s*<td>&nbsp;</td><td>&nbsp;</td>\\s*</tr>){3}<tr>\\s*<td colspan=\"2\">" + Title + "<a ", html);
 			Assert.Equal(1, Count(html, Title));
+			Assert.Equal("", PageHost.Render(null, new DataGrid())); // not yet bound: no table to pad or title
 		}
 
 		[Fact]
@@ -47,13 +48,14 @@ namespace DRADAVIK.Web.Controls.Tests
 		}
 
 		[Fact]
-		public void RowsHoverInTheirColours()
+		public void RowsHoverInTheirColoursWhenMouseEventEnabled()
 		{
-			string html = Render(new DataGrid());
+			Assert.DoesNotContain("onmouse", Render(new DataGrid()));
+			string html = Render(new DataGrid { EnableMouseEvent = true });
 			Assert.Contains("onmouseover=\"this.style.backgroundColor=&#39;White&#39;;", html);
 			Assert.Contains("onmouseout=\"this.style.backgroundColor=&#39;#FFFFFF&#39;;", html);
 
-			html = Render(new DataGrid { MouseOverColor = ColorTranslator.FromHtml("#CCFFCC") }, g =>
+			html = Render(new DataGrid { EnableMouseEvent = true, MouseOverColor = ColorTranslator.FromHtml("#CCFFCC") }, g =>
 			{
 				g.ItemStyle.BackColor = ColorTranslator.FromHtml("#FFFFCC");
 				g.AlternatingItemStyle.BackColor = Color.LightGray;
