@@ -30,7 +30,7 @@ namespace DRADAVIK.Web.Controls
 
 		protected override void Render(HtmlTextWriter output)
 		{
-			String strScript = "{if (!confirm('"+Message+"')) return false;}";
+			String strScript = "{if (!confirm('"+HttpUtility.JavaScriptStringEncode(Message)+"')) return false;}";
 			this.Attributes.Add("onclick",strScript);
 			base.Render(output);
 		}

@@ -9,7 +9,7 @@ namespace DRADAVIK.Web.Controls.Tests
 		{
 			Assert.Contains("onclick=\"{if (!confirm(&#39;是否確定刪除該筆資料?&#39;)) return false;}",
 				PageHost.Render(null, new btnWithConfirm { ID = "b" }));
-			Assert.Contains("confirm(&#39;Send it?&#39;)", PageHost.Render(null, new btnWithConfirm { ID = "b", Message = "Send it?" }));
+			Assert.Contains("confirm(&#39;Send Ann\\u0027s form?&#39;)", PageHost.Render(null, new btnWithConfirm { ID = "b", Message = "Send Ann's form?" }));
 		}
 
 		[Fact]
