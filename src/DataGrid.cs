@@ -169,7 +169,7 @@ namespace DRADAVIK.Web.Controls {
 					
 					line.Append("'"+SubmitUrl+"?clickID="+this.DataKeys[e.Item.ItemIndex]+"',");
 					line.Append("'"+tg+"',");
-					line.Append("'Hegiht=300,Width=300'");
+					line.Append("'Height=300,Width=300'");
 					line.Append(");"); 
 
 					e.Item.Attributes.Add("OnClick",line.ToString());
