@@ -221,7 +221,7 @@ namespace DRADAVIK.Web.Controls {
 			int i;
 			int PageAllRows = PageSize; 
 
-			//首列sum 1; 在上下兩方都設定for N, 則sum 2; 在上方設定for there. ... 在下方設定for 4.
+			//標題列算 1; 開啟分頁時, 上方的分頁列再算 1.
 			int index = 1;//在首列的控制項
 			if (AllowPaging) {
 				index+=1;
@@ -239,24 +239,23 @@ namespace DRADAVIK.Web.Controls {
 		}
 
 		//獲取DataGridItem的控制項
-		private DataGridItem PaddingItem(int co) { 
+		private DataGridItem PaddingItem(int index) { 
 			//DataGridItem新增欄位的產生.
 			DataGridItem padding = new DataGridItem(0,0, ListItemType.Item);
 			Table t = (Table)this.Controls[0];
-			//第一列數據的列數.
-			int FRows = t.Rows[1].Cells.Count;
+			//第一列數據的欄數.
+			int ColumnCount = t.Rows[1].Cells.Count;
 			// index為偶數來判別交錯的顏色
 
 			Color TRBKC;
-			int dg = (co % 2);
-			if(dg==0)
+			if(index % 2 == 0)
 				TRBKC= ItemStyle.BackColor;
 			else
 				TRBKC= AlternatingItemStyle.BackColor;
 			
 			//增加補充的空白控制項
-			//FRows,算欄,R,Ｃ(b,c:b為row,c為col)
-			for (int cc = 1; cc <= FRows;cc++) { //cc = head row columns
+			//ColumnCount,每欄一格
+			for (int cc = 1; cc <= ColumnCount;cc++) { //cc = head row columns
 				TableCell cel = new TableCell();
 				cel.Text = "&nbsp;";
 				padding.Cells.Add(cel);
