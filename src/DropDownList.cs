@@ -121,26 +121,26 @@ namespace DRADAVIK.Web.Controls
 				this.check();
 
 				string strSQL;
-				string strTemp;
+				string strWhere;
 				if (_mstrDataWhereCase.Trim()=="")
 				{
-					strTemp="";
+					strWhere="";
 				}
 				else
 				{
 
-					strTemp=	" where "+ _mstrDataWhereCase.Trim() ;
+					strWhere=	" where "+ _mstrDataWhereCase.Trim() ;
 				}
 				
 				string	fmt="SELECT {0},{1} from {2} {3}";
 				ListItem newli;
-				strSQL=String.Format(fmt,DataTextField,DataValueField,this.DataTable,strTemp);
+				strSQL=String.Format(fmt,DataTextField,DataValueField,this.DataTable,strWhere);
 				this.DataSource=GetDataSet(strSQL,_mstrConnectString);
 				base.DataBind();
 			
 				if(_blnHasDashLine)
 				{
-					newli=new ListItem(_strDashLine.ToString(),_strDashLineValue.ToString() );
+					newli=new ListItem(_strDashLine,_strDashLineValue);
 					this.Items.Insert(0,newli);
 				}
 			}
